@@ -1,0 +1,8 @@
+namespace drabera
+{
+    public class Services
+    {
+        public static ISharingService Sharing;
+        public static IOneSignalNotificationService OneSignalNotificationService;
+    }
+}
