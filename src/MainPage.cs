@@ -1,6 +1,7 @@
 using System;
 using Plugin.Permissions;
 using Plugin.Permissions.Abstractions;
+using PermissionStatus = Plugin.Permissions.Abstractions.PermissionStatus;
 using Xam.Plugin.WebView.Abstractions;
 using Xamarin.Forms;
 using Newtonsoft.Json;

@@ -1,0 +1,8 @@
+namespace drabera
+{
+    // Servizio delle notifiche push
+    public interface IOneSignalNotificationService
+    {
+        void SetOneSignalExternalId(string externalId);
+    }
+}
