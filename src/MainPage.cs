@@ -33,7 +33,16 @@ namespace drabera
         }
 
 
-        public bool NavigationError { get; set; }
+        bool navigationError;
+        public bool NavigationError
+        {
+            get => navigationError;
+            set
+            {
+                navigationError = value;
+                OnPropertyChanged();
+            }
+        }
 
         private string HomeUrl { get => $"https://webapp.locali-app.example/SceltaLocale?localeid={Variables.LocaleId}&tipodispositivo={(Device.RuntimePlatform == Device.Android ? "android" : "ios")}"; }
 
