@@ -34,7 +34,6 @@ namespace drabera
         public OSAppTheme RequestedTheme => OSAppTheme.Unspecified;
 
         // L'app non arriva mai qui
-
         public Ticker CreateTicker() => throw new NotSupportedException();
 
         public string GetHash(string input) => throw new NotSupportedException();
