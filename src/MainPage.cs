@@ -99,7 +99,9 @@ namespace drabera
                 var status2 = await Plugin.Permissions.PermissionsImplementation.Current.CheckPermissionStatusAsync(Plugin.Permissions.Abstractions.Permission.Microphone);
                 if (status != PermissionStatus.Granted || status2 != PermissionStatus.Granted)
                 {
-                    await Plugin.Permissions.PermissionsImplementation.Current.RequestPermissionsAsync(new Permission[] { Plugin.Permissions.Abstractions.Permission.Camera, Plugin.Permissions.Abstractions.Permission.Microphone });
+                    var results = await Plugin.Permissions.PermissionsImplementation.Current.RequestPermissionsAsync(new Permission[] { Plugin.Permissions.Abstractions.Permission.Camera, Plugin.Permissions.Abstractions.Permission.Microphone });
+                    status = results[Plugin.Permissions.Abstractions.Permission.Camera];
+                    status2 = results[Plugin.Permissions.Abstractions.Permission.Microphone];
                 }
                 else if (status != PermissionStatus.Granted)
                 {
@@ -111,7 +113,8 @@ namespace drabera
                 }
                 
                 
-                await webView.InjectJavascriptAsync(@"
+                if (status == PermissionStatus.Granted && status2 == PermissionStatus.Granted)
+                    await webView.InjectJavascriptAsync(@"
                     var event = new Event('bridge_video_permission_granted'); 
                     var elem = document.getElementsByTagName('body')[0];
                     elem.dispatchEvent(event);

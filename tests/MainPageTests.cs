@@ -134,7 +134,11 @@ namespace drabera
         public void PermessoVideo_ChiedeCameraEMicrofonoPoiAvvisaLaPagina()
         {
             var webView = StartWebView();
+            var permissions = Plugin.Permissions.PermissionsImplementation.Current;
 
+            permissions.PersonAllows = false;
+            Assert.DoesNotContain("bridge_video_permission_granted", Output(() => webView.Call("Bridge_PermissionVideo", "")));
+            permissions.PersonAllows = true;
             var output = Output(() => webView.Call("Bridge_PermissionVideo", ""));
 
             Assert.Matches(new Regex("permission dialog: Camera, Microphone.*page runs:.*bridge_video_permission_granted", RegexOptions.Singleline), output);

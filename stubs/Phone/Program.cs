@@ -58,6 +58,9 @@ namespace drabera
                     case "tap":
                         Find<Button>(page).FirstOrDefault(b => b.IsVisible && b.Text == data)?.SendClicked();
                         break;
+                    case "deny":
+                        Plugin.Permissions.PermissionsImplementation.Current.PersonAllows = false;
+                        break;
                     case "back":
                         if (!page.SendBackButtonPressed())
                         {

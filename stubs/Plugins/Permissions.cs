@@ -1,4 +1,4 @@
-// Stands in for Plugin.Permissions: plays the permission dialog, in which the person allows what is asked.
+// Stands in for Plugin.Permissions: plays the permission dialog, in which the person allows what is asked, or denies it once told to.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,6 +28,8 @@ namespace Plugin.Permissions
 
         readonly HashSet<Permission> granted = new HashSet<Permission>();
 
+        public bool PersonAllows { get; set; } = true;
+
         public Task<PermissionStatus> CheckPermissionStatusAsync(Permission permission)
         {
             return Task.FromResult(granted.Contains(permission) ? PermissionStatus.Granted : PermissionStatus.Denied);
@@ -36,8 +38,11 @@ namespace Plugin.Permissions
         public Task<Dictionary<Permission, PermissionStatus>> RequestPermissionsAsync(params Permission[] permissions)
         {
             Console.WriteLine("permission dialog: " + string.Join(", ", permissions));
-            granted.UnionWith(permissions);
-            return Task.FromResult(permissions.ToDictionary(p => p, p => PermissionStatus.Granted));
+            if (PersonAllows)
+            {
+                granted.UnionWith(permissions);
+            }
+            return Task.FromResult(permissions.ToDictionary(p => p, p => granted.Contains(p) ? PermissionStatus.Granted : PermissionStatus.Denied));
         }
     }
 }
