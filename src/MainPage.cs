@@ -191,7 +191,8 @@ namespace drabera
             {
                 Device.BeginInvokeOnMainThread(() =>
                 {
-                    Device.OpenUri(new Uri(str));
+                    if (Uri.TryCreate(str, UriKind.Absolute, out var uri))
+                        Device.OpenUri(uri);
                 });
             });
 

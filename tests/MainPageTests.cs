@@ -149,9 +149,13 @@ namespace drabera
         {
             var webView = StartWebView();
 
-            var output = Output(() => webView.Call("Bridge_OpenLink", "https://example.org/a"));
+            var output = Output(() =>
+            {
+                webView.Call("Bridge_OpenLink", "dettagli");
+                webView.Call("Bridge_OpenLink", "https://example.org/a");
+            });
 
-            Assert.Contains("browser opens: https://example.org/a", output);
+            Assert.Equal("browser opens: https://example.org/a", output.Trim());
         }
     }
 }
