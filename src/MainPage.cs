@@ -95,25 +95,25 @@ namespace drabera
 
                 Console.WriteLine("richiesto permission video");
 
-                var status = await Plugin.Permissions.PermissionsImplementation.Current.CheckPermissionStatusAsync(Plugin.Permissions.Abstractions.Permission.Camera);
-                var status2 = await Plugin.Permissions.PermissionsImplementation.Current.CheckPermissionStatusAsync(Plugin.Permissions.Abstractions.Permission.Microphone);
-                if (status != PermissionStatus.Granted || status2 != PermissionStatus.Granted)
+                var cameraStatus = await Plugin.Permissions.PermissionsImplementation.Current.CheckPermissionStatusAsync(Plugin.Permissions.Abstractions.Permission.Camera);
+                var microphoneStatus = await Plugin.Permissions.PermissionsImplementation.Current.CheckPermissionStatusAsync(Plugin.Permissions.Abstractions.Permission.Microphone);
+                if (cameraStatus != PermissionStatus.Granted || microphoneStatus != PermissionStatus.Granted)
                 {
                     var results = await Plugin.Permissions.PermissionsImplementation.Current.RequestPermissionsAsync(new Permission[] { Plugin.Permissions.Abstractions.Permission.Camera, Plugin.Permissions.Abstractions.Permission.Microphone });
-                    status = results[Plugin.Permissions.Abstractions.Permission.Camera];
-                    status2 = results[Plugin.Permissions.Abstractions.Permission.Microphone];
+                    cameraStatus = results[Plugin.Permissions.Abstractions.Permission.Camera];
+                    microphoneStatus = results[Plugin.Permissions.Abstractions.Permission.Microphone];
                 }
-                else if (status != PermissionStatus.Granted)
+                else if (cameraStatus != PermissionStatus.Granted)
                 {
                     await Plugin.Permissions.PermissionsImplementation.Current.RequestPermissionsAsync(new Permission[] { Plugin.Permissions.Abstractions.Permission.Camera });
                 }
-                else if (status2 != PermissionStatus.Granted)
+                else if (microphoneStatus != PermissionStatus.Granted)
                 {
                     await Plugin.Permissions.PermissionsImplementation.Current.RequestPermissionsAsync(new Permission[] { Plugin.Permissions.Abstractions.Permission.Microphone });
                 }
                 
                 
-                if (status == PermissionStatus.Granted && status2 == PermissionStatus.Granted)
+                if (cameraStatus == PermissionStatus.Granted && microphoneStatus == PermissionStatus.Granted)
                     await webView.InjectJavascriptAsync(@"
                     var event = new Event('bridge_video_permission_granted'); 
                     var elem = document.getElementsByTagName('body')[0];
