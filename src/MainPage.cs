@@ -125,19 +125,19 @@ namespace drabera
             webView.AddLocalCallback("Bridge_ShareString", (str) =>
             {
                 Console.WriteLine("richiesto share string: " + str);
-                SharingUri deserializeObject = null;
+                SharingUri sharingUri = null;
                 try
                 {
-                    deserializeObject = JsonConvert.DeserializeObject<SharingUri>(str);
+                    sharingUri = JsonConvert.DeserializeObject<SharingUri>(str);
                 }
                 catch
                 {
 
                 }
 
-                if (deserializeObject != null)
+                if (sharingUri != null)
                 {
-                    Services.Sharing.Execute(deserializeObject.Url, "", deserializeObject.Title);
+                    Services.Sharing.Execute(sharingUri.Url, "", sharingUri.Title);
                 }
                 else
                     Services.Sharing.Execute(str, "", "");
