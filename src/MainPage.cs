@@ -217,7 +217,7 @@ namespace drabera
                 BackgroundColor = Color.Transparent,
             };
 
-            var failLayout = new Label(){Text = "connessione lenta...", HorizontalTextAlignment =  TextAlignment.Center};
+            var slowConnectionLabel = new Label(){Text = "connessione lenta...", HorizontalTextAlignment =  TextAlignment.Center};
 
 
             
@@ -237,8 +237,8 @@ namespace drabera
             AbsoluteLayout.SetLayoutFlags(backgroundImage, AbsoluteLayoutFlags.All);
 
             //pannello connessione lenta
-            AbsoluteLayout.SetLayoutBounds(failLayout, new Rectangle(.5, .1, .5, .5));
-            AbsoluteLayout.SetLayoutFlags(failLayout, AbsoluteLayoutFlags.All);
+            AbsoluteLayout.SetLayoutBounds(slowConnectionLabel, new Rectangle(.5, .1, .5, .5));
+            AbsoluteLayout.SetLayoutFlags(slowConnectionLabel, AbsoluteLayoutFlags.All);
 
             //Posizione visualizzazione web View
             AbsoluteLayout.SetLayoutBounds(webView, new Rectangle(0, 0, 1, 1));
@@ -261,7 +261,7 @@ namespace drabera
 
             #endregion
             #region masterLayout
-            masterLayout.Children.Add(failLayout);
+            masterLayout.Children.Add(slowConnectionLabel);
             masterLayout.Children.Add(webView);
             masterLayout.Children.Add(loader);
             masterLayout.Children.Add(reloadButton);
